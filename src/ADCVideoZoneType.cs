@@ -1,0 +1,9 @@
+/// <summary>
+/// Video zone kinds; their order sets the underlying integer values.
+/// </summary>
+public enum ADCVideoZoneType
+{
+  None,
+  Interstitial,
+  V4VC
+}
