@@ -251,7 +251,7 @@ public class FishSelectionHandler : MonoBehaviour
 			
 			if (selectedFishName == "Gold Fish") {
 				if (IAPHandler.instance != null) {
-					string price = IAPHandler.instance.GetPrice("com.example.jumpingfish.iap.goldfish");
+					string price = IAPHandler.instance.GetPrice("com.telbetor.jumpingfish.iap.goldfish");
 					if (price == "?") {
 						lockedSpriteRenderer.enabled = true;
 						if (priceLabel.text != string.Empty)
@@ -299,7 +299,7 @@ public class FishSelectionHandler : MonoBehaviour
 		{
 			//Ask to buy the fish if it's the gold one
 			if (selectedFishName == "Gold Fish" && IAPHandler.instance != null) {
-				IAPHandler.instance.Purchase("com.example.jumpingfish.iap.goldfish");
+				IAPHandler.instance.Purchase("com.telbetor.jumpingfish.iap.goldfish");
 			}
 			purchasingTimer = 0f;
 			return;
