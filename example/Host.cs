@@ -27,6 +27,13 @@ public static class Host
 		{ "tutorialTextDown", "Tap to dive" },
 		{ "scoreTextLabel", "SCORE" },
 		{ "topTextLabel", "BEST" },
+		{ "optionsLabel", "OPTIONS" },
+		{ "muteLabel", "Sound" },
+		{ "recordLabel", "Record" },
+		{ "shareLabel", "Share video" },
+		{ "videosLabel", "Videos" },
+		{ "restorePurchasesLabel", "Restore purchases" },
+		{ "AchievementsLabel", "Achievements" },
 	};
 
 	/// <summary>Registers every scene and prefab with the engine stand-in.</summary>
@@ -206,7 +213,7 @@ public static class Host
 		{
 			go.AddComponent<MeshRenderer>();
 			string text;
-			go.AddComponent<TextMesh>().text = texts.TryGetValue(field, out text) ? text : field;
+			go.AddComponent<TextMesh>().text = texts.TryGetValue(field, out text) ? text : string.Empty;
 		}
 		if (type == typeof(SpriteRenderer))
 			return Sprite(go, 64, 64);
