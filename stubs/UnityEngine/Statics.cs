@@ -80,7 +80,7 @@ namespace UnityEngine
 			get
 			{
 				CultureInfo culture = CultureInfo.CurrentUICulture;
-				while (!culture.IsNeutralCulture && culture.Parent != CultureInfo.InvariantCulture && culture.Parent.Name != string.Empty)
+				while (culture.Parent.Name != string.Empty)
 					culture = culture.Parent;
 				SystemLanguage lang;
 				return Enum.TryParse(culture.EnglishName, out lang) ? lang : SystemLanguage.Unknown;
