@@ -4,6 +4,13 @@ using Xunit;
 /// <summary>Jobs 1-8: start, a round from setup to loss, the game over screen, gifts and replay.</summary>
 public class PlayingTests
 {
+	static System.Collections.Generic.IEnumerable<Sfx> Sounds()
+	{
+		foreach (GameObject go in Engine.objects)
+			if (go.GetComponent<Sfx>() != null)
+				yield return go.GetComponent<Sfx>();
+	}
+
 	[Fact]
 	public void StartSignsInPromotesStartsAdsAndOpensTheGameScene()
 	{
@@ -59,6 +66,11 @@ public class PlayingTests
 		Play.Find<Star>("Star(Clone)").transform.position = new Vector3(Fish.instance.headX, Fish.instance.headY, 0);
 		Play.Frames(1);
 		Assert.True(Globals.stars > 0);
+
+		GameObject marker = GameHandler.instance.highscoreLine;
+		Fish.instance.transform.position = new Vector3(marker.transform.position.x + 1f, 3f, 0);
+		Play.Frames(1);
+		Assert.Contains(Sounds(), sfx => sfx.audioClips[0].name == "Sounds/LevelCompleted2" && sfx.isPlaying);
 
 		Play.LoseRound();
 		Play.NoErrors();
