@@ -6,7 +6,7 @@ public static class Everyplay
 {
 	static bool recording;
 	static float recordingStart;
-	public static float lastRecordingLength;
+	static float lastRecordingLength;
 
 	/// <summary>Each handler added is told at once that recording is possible.</summary>
 	public static event Action<bool> ReadyForRecording

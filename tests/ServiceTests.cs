@@ -160,7 +160,7 @@ public class ServiceTests
 		SimpleParticle moving = SimpleParticle.Spawn(null, Color.white, Vector3.zero, new Vector3(4f, 0, 0), 1f, 1f, 0f);
 
 		Play.Frames(30);
-		Assert.NotEqual(0f, swing.transform.eulerAngles.z);
+		Assert.NotEqual(0f, swing.transform.rotation.eulerAngles.z);
 		Assert.Equal(new Color(1, 0, 0, 0.5f), child.GetComponent<SpriteRenderer>().color);
 		Assert.True(flying.transform.position.x > 1f);
 		Assert.Equal(2f, moving.transform.position.x, 1);
