@@ -209,11 +209,15 @@ public static class Host
 
 	static Component Part(GameObject go, Type type, string field)
 	{
+		string text;
+		texts.TryGetValue(field, out text);
 		if (type == typeof(TextMesh) || type == typeof(LocalizationText))
 		{
 			go.AddComponent<MeshRenderer>();
-			string text;
-			go.AddComponent<TextMesh>().text = texts.TryGetValue(field, out text) ? text : string.Empty;
+			TextMesh mesh = go.AddComponent<TextMesh>();
+			mesh.text = text ?? string.Empty;
+			if (type == typeof(TextMesh))
+				return mesh;
 		}
 		if (type == typeof(SpriteRenderer))
 			return Sprite(go, 64, 64);
@@ -223,15 +227,13 @@ public static class Host
 			go.transform.localPosition = new Vector3(-1.8f + buttonSlot % 3 * 1.8f, -1.5f - buttonSlot / 3 % 4 * 1.1f, 0);
 			buttonSlot++;
 		}
-		Component part = go.GetComponent<TextMesh>() != null && type == typeof(TextMesh) ? go.GetComponent<TextMesh>()
-			: (Component)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(go, null);
+		Component part = (Component)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(go, null);
 		if (part is LocalizationText localization)
 		{
 			// The scripts read these texts through GetLocalizedText; nothing shows them.
 			go.GetComponent<MeshRenderer>().enabled = false;
-			string text;
 			List<LocalizationText.Lang> languages = new List<LocalizationText.Lang>();
-			languages.Add(new LocalizationText.Lang { lang = "english", text = texts.TryGetValue(field, out text) ? text : field });
+			languages.Add(new LocalizationText.Lang { lang = "english", text = text ?? field });
 			if (field == "shareLocalization")
 				languages.Add(new LocalizationText.Lang { lang = "french", text = "J'ai fait XXX points !" });
 			localization.languages = languages.ToArray();
