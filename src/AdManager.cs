@@ -113,8 +113,9 @@ public class AdManager : MonoBehaviour
 		
 		if (!HZInterstitialAd.isAvailable("default"))
 		{
-			// With nothing cached this only starts a fetch. The game stays muted and onSuccess is
-			// not called until a later show ends in a hide event.
+			// With nothing cached this only starts a fetch. onSuccess is not called until a later
+			// show ends in a hide event.
+			Globals.tempMuted = instance.mutedSavedState;
 			HZInterstitialAd.fetch("default");
 		}
 		else

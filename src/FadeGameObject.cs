@@ -44,15 +44,13 @@ public class FadeGameObject : MonoBehaviour
 		for (int i = 0 ; i < spriteRenderers.Count ; i++)
 		{
 			Color color = spriteRenderers[i].color;
-			// The stored base colours already carry the from alpha, so every later alpha is
-			// multiplied onto it. For example, from 0.5 to 1 gives a final alpha of 0.5.
-			color.a = from;
+			color.a = 1;
 			spriteRenderersColors.Add(color);
 		}
 		for (int i = 0 ; i < textMeshes.Count ; i++)
 		{
 			Color color = textMeshes[i].color;
-			color.a = from;
+			color.a = 1;
 			textMeshesColors.Add(color);
 		}
 

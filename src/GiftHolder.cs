@@ -35,6 +35,12 @@ public class GiftHolder : MonoBehaviour
 		btnGift.onReleased = OnReleasedGift;
 	}
 
+	void Update()
+	{
+		// Switched off while the options menu is open, as GameOver does with its own buttons.
+		btnGift.enabled = OptionsMenu.instance == null;
+	}
+
 	void OnReleasedGift(SimpleButton btn)
 	{
 		Open();

@@ -14,18 +14,23 @@ public class NativeAlertBox : MonoBehaviour
 	{
 		if (instance == null)
 			Create();
+		instance.onClickLabelEvent = onClickLabelEvent;
+		System.Action<BrivafenNativeAlertButton> onClick = button => instance.AlertBoxEvent(((int)button).ToString());
 		
 		if (otherLabels != null && otherLabels.Length >= 2)
 		{
-			BrivafenNative.alert.Show(title, message, otherLabels[0], otherLabels[1], closeLabel, null);
+			instance.buttons = new string[] { otherLabels[0], otherLabels[1], closeLabel };
+			BrivafenNative.alert.Show(title, message, otherLabels[0], otherLabels[1], closeLabel, onClick);
 		}
 		else if (otherLabels != null && otherLabels.Length >= 1)
 		{
-			BrivafenNative.alert.Show(title, message, otherLabels[0], string.Empty, closeLabel, null);
+			instance.buttons = new string[] { otherLabels[0], string.Empty, closeLabel };
+			BrivafenNative.alert.Show(title, message, otherLabels[0], string.Empty, closeLabel, onClick);
 		}
 		else
 		{
-			BrivafenNative.alert.Show(title, message, string.Empty, string.Empty, closeLabel, null);
+			instance.buttons = new string[] { string.Empty, string.Empty, closeLabel };
+			BrivafenNative.alert.Show(title, message, string.Empty, string.Empty, closeLabel, onClick);
 		}
 	}
 	

@@ -95,9 +95,12 @@ public class SimpleParticle : MonoBehaviour
 		SimpleParticle particle = null;
 		
 		SpriteRenderer spriteRenderer = null;
+		while (pool.Count > 0 && pool[0] == null)
+		{
+			pool.RemoveAt(0);
+		}
 		if (pool.Count > 0)
 		{
-			// Unlike the other overload, this one does not skip destroyed pool entries.
 			particle = pool[0];
 			gameObject = particle.gameObject;
 			gameObject.SetActive(true);

@@ -160,6 +160,11 @@ public class PlayingTests
 		Play.LoseRound();
 		Globals.freeGiftsAvailable = 1;
 		GiftHolder.TryCreate();
+		Play.Do("tap btnOptions");
+		Play.Frames(2);
+		Play.Do("tap btnGift");
+		Assert.Equal(1, Globals.freeGiftsAvailable);
+		Play.Do("tap btnClose");
 		Play.Frames(2);
 		Play.Do("tap btnGift");
 		Assert.InRange(Globals.stars, 5, 15);

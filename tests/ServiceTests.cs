@@ -37,6 +37,8 @@ public class ServiceTests
 		Assert.True(shown);
 		Assert.True(Globals.tempMuted);
 		Globals.tempMuted = false;
+		AdManager.ShowInterstitial(null);
+		Assert.False(Globals.tempMuted);
 		AdManager.HideBannerAd();
 		Assert.False(HZBannerAd.showing);
 		AdManager.ShowBannerAd();
@@ -88,8 +90,14 @@ public class ServiceTests
 		Play.Do("alert neutral");
 		Assert.Equal(BrivafenNativeAlertButton.Positive, first);
 		Assert.Equal(BrivafenNativeAlertButton.Neutral, second);
-		NativeAlertBox.Show(null, "Title", "Message", "Close", "Retry");
+		string label = null;
+		NativeAlertBox.Show(l => label = l, "Title", "Message", "Close", "Retry");
 		Assert.True(Play.Printed("[Alert] Title: Message [Retry] [Close]"));
+		Play.Do("alert positive");
+		Assert.Equal("Retry", label);
+		NativeAlertBox.Show(l => label = l, "Title", "Message", "Close", "Retry", "Later");
+		Play.Do("alert negative");
+		Assert.Equal("Close", label);
 		Play.NoErrors();
 	}
 
@@ -156,6 +164,8 @@ public class ServiceTests
 		child.AddComponent<ColorParentCopy>().alpha = 0.5f;
 		bool faded = false;
 		FadeGameObject.FromTo(parent, 1f, 0f, 0.5f, 0f, f => faded = true);
+		SpriteRenderer shown = new GameObject("shown").AddComponent<SpriteRenderer>();
+		FadeGameObject.FromTo(shown.gameObject, 0f, 1f, 0.5f, 0f, null);
 		SimpleParticle flying = SimpleParticle.Spawn(null, Color.white, Vector3.zero, 1f, 1f, 0f, 6f, 0f, -2f);
 		SimpleParticle moving = SimpleParticle.Spawn(null, Color.white, Vector3.zero, new Vector3(4f, 0, 0), 1f, 1f, 0f);
 
@@ -167,6 +177,7 @@ public class ServiceTests
 		Play.Frames(31);
 		Assert.True(faded);
 		Assert.Equal(0f, parentSprite.color.a);
+		Assert.Equal(1f, shown.color.a);
 		Assert.Null(parent.GetComponent<FadeGameObject>());
 		Assert.False(flying.gameObject.activeSelf);
 		Assert.Same(flying, SimpleParticle.Spawn(null, Color.white, Vector3.zero, 1f, 1f, 0f, 0f, 0f, 0f));
@@ -175,6 +186,7 @@ public class ServiceTests
 		Play.Frames(1);
 		Assert.True(kept != null);
 		Assert.True(swing == null);
+		Assert.NotNull(SimpleParticle.Spawn(null, Color.white, Vector3.zero, Vector3.one, 1f, 1f, 0f).gameObject);
 		Play.NoErrors();
 	}
 }
