@@ -116,11 +116,18 @@ public static class Host
 		{
 			{ "scoreNumLabel", "scoreGroup" }, { "scoreTextLabel", "scoreGroup" },
 			{ "topNumLabel", "topGroup" }, { "topTextLabel", "topGroup" },
-			{ "hand", "handObject" }, { "handShadow", "handObject" }, { "handText", "handObject" },
+			{ "handShadow", "handObject" },
 		};
-		foreach (string button in new[] { "btnOptions", "btnFishes", "btnRemoveAds", "btnHowTo", "btnRate" })
-			groups[button] = "menuButtonsObject";
-		Fill(hud.AddComponent<HUD>(), groups);
+		foreach (string part in new[] { "btnOptions", "btnFishes", "btnRemoveAds", "btnHowTo", "btnRate", "handObject", "handTap", "handText" })
+			groups[part] = "menuButtonsObject";
+		// The hand is the sprite of the hand object itself, which leaves the menu buttons with its tap mark.
+		HUD script = hud.AddComponent<HUD>();
+		script.handObject = Child(Child(hud, "menuButtonsObject"), "handObject");
+		script.hand = Sprite(script.handObject, 64, 64);
+		Fill(script, groups);
+		// Shown by HUD.Update only while the fish asks for them.
+		script.tutorialTextUp.gameObject.SetActive(false);
+		script.tutorialTextDown.gameObject.SetActive(false);
 	}
 
 	static GameObject Camera()

@@ -81,6 +81,7 @@ public class PlayingTests
 	{
 		Play.Fresh();
 		Play.Frames(2);
+		Assert.False(HUD.instance.tutorialTextUp.gameObject.activeSelf || HUD.instance.tutorialTextDown.gameObject.activeSelf);
 		Play.Do("tap");
 		for (int i = 0; i < 600 && Fish.instance.passedTutorial == false && !Fish.instance.showTutorialDownText && !Fish.instance.showTutorialUpText; i++)
 			Play.Frames(1);
@@ -88,7 +89,10 @@ public class PlayingTests
 		float x = Fish.instance.transform.position.x;
 		Play.Frames(60);
 		Assert.True(Fish.instance.transform.position.x - x < 0.5f);
-		Assert.True(HUD.instance.handText != null);
+		Transform hand = HUD.instance.hand.transform;
+		Assert.True(hand.position.z > Camera.main.transform.position.z);
+		Vector3 gap = hand.position - HUD.instance.handTap.transform.position;
+		Assert.True(Mathf.Abs(gap.x) + Mathf.Abs(gap.y) + Mathf.Abs(gap.z) < 0.5f);
 		Play.Do("tap");
 		Play.Frames(30);
 		Assert.True(Fish.instance.transform.position.x - x > 1f);
