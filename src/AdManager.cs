@@ -250,6 +250,7 @@ public class AdManager : MonoBehaviour
 			{
 				//did fail
 				isViewingRewardedVideo = false;
+				DidCloseRewardedVideo();
 			}
 			if ( adState.Equals("available") )
 			{

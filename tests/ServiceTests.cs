@@ -22,6 +22,14 @@ public class ServiceTests
 
 		AdManager.ShowRewardedVideo(() => result = "success again", () => result = "failed");
 		Assert.Equal("failed", result);
+
+		// The ad SDK reports that a cached video failed to show.
+		AdManager.LoadRewardedVideo();
+		AdManager.ShowRewardedVideo(() => result = "success", () => result = "show failed");
+		typeof(HZIncentivizedAd).GetMethod("Raise", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { "failed", "default" });
+		Assert.Equal("show failed", result);
+		Assert.False(AdManager.isViewingRewardedVideo);
+		Assert.False(SfxManager.muted);
 		Play.NoErrors();
 	}
 
