@@ -105,7 +105,7 @@ public class Fish : MonoBehaviour
 	{
 		// Only a fish that ran Init keeps the component; other instances, such as selection
 		// portraits, drop it immediately.
-		if (instance == null)
+		if (instance != this)
 		{
 			enabled = false;
 			DestroyImmediate(this);
