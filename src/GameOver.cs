@@ -265,7 +265,7 @@ public class GameOver : MonoBehaviour {
 		} else {
 			btnReplay.enabled = true;
 			btnOptions.enabled = true;
-			btnShare.enabled = true;
+			btnShare.enabled = lockShareButtonTimer <= 0f;
 			btnAchievements.enabled = true;
 			btnHighscores.enabled = true;
 			

@@ -142,8 +142,8 @@ public class SimpleParticle : MonoBehaviour
 	
 	void Update()
 	{
-		// Scaled by timeScale so particles slow with the game.
-		float dt = Time.smoothDeltaTime * Time.timeScale;
+		// smoothDeltaTime is already scaled by timeScale, so particles slow with the game.
+		float dt = Time.smoothDeltaTime;
 		
 		time -= dt;
 		if (time <= 0f)

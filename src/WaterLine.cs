@@ -104,7 +104,7 @@ public class WaterLine : MonoBehaviour
 			objects[i].transform.localPosition = new Vector3(p.x, p.y, 0);
 
 			// Rotates each inner dot to the slope between its two neighbours.
-			if (i > 0 && i < (m - 2))
+			if (i > 0 && i < (m - 1))
 			{
 				p = points[i - 1];
 				ph = points[i + 1];

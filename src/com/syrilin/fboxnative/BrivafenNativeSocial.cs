@@ -107,6 +107,7 @@ namespace com.syrilin.fboxnative
 		public override bool ShowHighscoresUI ()
 		{
 			if (!IsAuthenticated ()) {
+				Prime31.GPGManager.authenticationSucceededEvent -= ShowHighscoresOnAuthentication;
 				Prime31.GPGManager.authenticationSucceededEvent += ShowHighscoresOnAuthentication;
 				Prime31.PlayGameServices.authenticate();
 				return true;
@@ -121,6 +122,7 @@ namespace com.syrilin.fboxnative
 		
 		public override bool ShowAchievementsUI(){
 			if (!IsAuthenticated ()) {
+				Prime31.GPGManager.authenticationSucceededEvent -= ShowAchievementsOnAuthentication;
 				Prime31.GPGManager.authenticationSucceededEvent += ShowAchievementsOnAuthentication;
 				Prime31.PlayGameServices.authenticate();
 				return true;
