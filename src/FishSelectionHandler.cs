@@ -107,9 +107,9 @@ public class FishSelectionHandler : MonoBehaviour
 		if (flashSpriteTimer > 0)
 		{
 			flashSpriteTimer -= Time.smoothDeltaTime;
-			float o = flashSpriteTimer / 0.5f;
+			float alpha = flashSpriteTimer / 0.5f;
 			Color c = flashSpriteRenderer.color;
-			c.a = Mathf.Clamp(o, 0f, 1f);
+			c.a = Mathf.Clamp(alpha, 0f, 1f);
 			flashSpriteRenderer.color = c;
 			if (flashSpriteTimer <= 0)
 			{

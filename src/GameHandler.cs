@@ -70,9 +70,9 @@ public class GameHandler: MonoBehaviour {
 		hmFish = false;
 
 		GameObject fishPrefab = Resources.Load<GameObject>("Prefabs/Fishies/" + fishName);
-        GameObject _fish = Instantiate(fishPrefab, new Vector3(0f, 3f, 0f), Quaternion.identity) as GameObject;
-        _fish.name = fishPrefab.name;
-        _fish.GetComponent<Fish>().Init();
+        GameObject fish = Instantiate(fishPrefab, new Vector3(0f, 3f, 0f), Quaternion.identity) as GameObject;
+        fish.name = fishPrefab.name;
+        fish.GetComponent<Fish>().Init();
 
         Mine.clumpNum = -1;
         Mine.minesInAClump = 0;

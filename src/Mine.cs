@@ -153,12 +153,12 @@ public class Mine : MonoBehaviour
 		}
 		
 		//move up and down
-		float waterOffset = WaterLine.instance.GetWaterLineAtX(transform.position.x);
-		float wOffset = waterOffset - (transform.position.y + offset);
+		float waterLineY = WaterLine.instance.GetWaterLineAtX(transform.position.x);
+		float wOffset = waterLineY - (transform.position.y + offset);
 		// Inside 0.01 of the surface the previous state is kept, so the splash below does not
 		// retrigger every frame.
 		if (Mathf.Abs(wOffset) > 0.01f)
-			underWater = transform.position.y + offset < waterOffset;
+			underWater = transform.position.y + offset < waterLineY;
 		
 		velocity += Physics2D.gravity * 1.8f * Time.smoothDeltaTime;
 		if (!freeze)
@@ -222,11 +222,11 @@ public class Mine : MonoBehaviour
 		//particles
 		for (int i=0; i<12; i++)
 		{
-			float radius = (float)i/12f * Mathf.PI * 2f;
+			float angle = (float)i/12f * Mathf.PI * 2f;
 			SimpleParticle particle = SimpleParticle.Spawn(particleSprite, spriteRenderer.color, transform.position,
 						2f - 1.5f * Random.value, 3f - Random.value,
 						0f, 
-						Mathf.Cos(radius) * 30f, Mathf.Sin(radius) * 30f + 2f, -4f);
+						Mathf.Cos(angle) * 30f, Mathf.Sin(angle) * 30f + 2f, -4f);
 			particle.gravity = -11.76f;
 			particle.rotationVelocity = -1440f + 2880f * Random.value;
 			particle.transform.rotation = Quaternion.Euler(0f, 0f, 360f * Random.value);

@@ -76,9 +76,9 @@ public class OptionsMenu : MonoBehaviour
 		optionsLabel.color = buttonColor;
 		
 		// The highlight keeps the button's hue and saturation with brightness fixed at 0.6.
-		HSBColor buttonH = new HSBColor(buttonColor);
-		buttonH.b = 0.6f;
-		buttonHighlightColor = buttonH.ToColor();
+		HSBColor buttonHsb = new HSBColor(buttonColor);
+		buttonHsb.b = 0.6f;
+		buttonHighlightColor = buttonHsb.ToColor();
 		
 		// Parented to the camera and pushed 10 units along it, so the overlay follows the view.
 		transform.parent = Camera.main.transform;

@@ -73,12 +73,12 @@ public class WaterMesh : MonoBehaviour
 		List<Color> colors = new List<Color>();
 
 		// find out the camera points
-		float cameraOrthoSize = camera.orthographicSize * camera.aspect;
+		float cameraHalfWidth = camera.orthographicSize * camera.aspect;
 		Vector3 camPos = camera.transform.position;
-		float xLeft = camPos.x - cameraOrthoSize - 2;
-		float xRight = camPos.x + cameraOrthoSize + 2;
+		float xLeft = camPos.x - cameraHalfWidth - 2;
+		float xRight = camPos.x + cameraHalfWidth + 2;
 		// Bottom edge of the view minus 0.1, so the quads reach just past the screen.
-		float yTop = camPos.y - (camera.orthographicSize) - 0.1f;
+		float yBottom = camPos.y - (camera.orthographicSize) - 0.1f;
 
 		// get the vertex index corresponding to the x positions on the screen
 		int visMinIndex = 0, visMaxIndex = 0;
@@ -111,9 +111,9 @@ public class WaterMesh : MonoBehaviour
 			float x2 = p.x + WaterLine.instance.transform.position.x;
 			float y2 = p.y + WaterLine.instance.transform.position.y;
 
-			vertices.Add(new Vector3(x1, yTop, 0));
+			vertices.Add(new Vector3(x1, yBottom, 0));
 			vertices.Add(new Vector3(x1, y1, 0));
-			vertices.Add(new Vector3(x2, yTop, 0));
+			vertices.Add(new Vector3(x2, yBottom, 0));
 			vertices.Add(new Vector3(x2, y2, 0));
 
 			colors.Add(cameraColor);
