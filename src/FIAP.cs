@@ -111,14 +111,6 @@ public class FIAP : MonoBehaviour {
 			BrivafenNative.iap.androidPublicKey = Globals.androidStoreKey;
 		}
 		
-		//Put together product ids
-		string ids = string.Empty;
-		for (int i = 0; i < productIds.Length; i++) {
-			if (i != 0)
-				ids += "<>";
-			ids += productIds[i];
-		}
-		
 		BrivafenNative.iap.LoadProducts(productIds, productIds);
 		
 	}

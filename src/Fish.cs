@@ -681,8 +681,7 @@ public class Fish : MonoBehaviour
 			currentCamOffsetX = -fishSprite.bounds.size.x / 4.3f;
 		}
 
-		float camX = mainCamera.transform.position.x;
-		camX = trans.position.x + currentCamOffsetX;
+		float camX = trans.position.x + currentCamOffsetX;
 		if (displayFish)
 		{
 			camX = mainCamera.transform.position.x + ((transform.position.x - fishSprite.bounds.size.x / 8) - mainCamera.transform.position.x) * Time.smoothDeltaTime * 20;
@@ -749,7 +748,7 @@ public class Fish : MonoBehaviour
 		float textureU = textureRect.width / textureWidth;
 		float textureV = textureRect.height / textureHeight;
 
-		float segmentUWidth = (textureRect.width / ((float)pointsCount - 1)) / textureWidth;
+		float segmentUWidth = (textureRect.width / (pointsCount - 1)) / textureWidth;
 
 		// Calculate rect bounds
 		Vector2 size = new Vector2(textureRect.width / pixelsToUnits, textureRect.height / pixelsToUnits);

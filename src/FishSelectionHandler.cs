@@ -42,7 +42,7 @@ public class FishSelectionHandler : MonoBehaviour
 			if (fsp.hidden)
 				continue;
 			
-			FishSelectionPortrait fish = (Instantiate(fsp.gameObject) as GameObject).GetComponent<FishSelectionPortrait>();
+			FishSelectionPortrait fish = Instantiate(fsp.gameObject).GetComponent<FishSelectionPortrait>();
 			fish.name = fsp.name;
 			fishies.Add(fish);
 		}

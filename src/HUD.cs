@@ -94,10 +94,6 @@ public class HUD : MonoBehaviour
 		hsbButtonHighlightColor.b = 0.6f;
 		buttonHighlightColor = hsbButtonHighlightColor.ToColor ();
 
-		Vector3 topLeft = new Vector3 (
-		                   	-(Camera.main.aspect * Camera.main.orthographicSize),
-			Camera.main.orthographicSize, 0);
-
 		// Bottom row baseline sits 2.42 units above the bottom edge; with orthographicSize 5 it is
 		// y = -2.58.
 		float bottomRight_y = -Camera.main.orthographicSize + 2.42f;

@@ -36,13 +36,12 @@ public class Mine : MonoBehaviour
 		go.GetComponent<Mine>().Init();
 		
 		float mineSize = 2f;
-		float gapBetweenObstacles = 7f;
 		// The gap shrinks from 7 to 1 over the first five obstacles spawned; for example after 2
 		// obstacles it is 7 - 0.4 * 6 = 4.6.
-		gapBetweenObstacles = 7f - Mathf.Clamp(GameHandler.instance.obstaclesSpawned / 5f, 0f, 1f) * 6f;
+		float gapBetweenObstacles = 7f - Mathf.Clamp(GameHandler.instance.obstaclesSpawned / 5f, 0f, 1f) * 6f;
 		
 		if (GameHandler.instance.RandomFloat() < 0.1f) // wildcard!
-			gapBetweenObstacles = (7f) * GameHandler.instance.RandomFloat();
+			gapBetweenObstacles = 7f * GameHandler.instance.RandomFloat();
 		
 		float nextDelta = 0f;
 		// While clumpNum is positive, mines follow each other with no extra gap, except that every
@@ -106,7 +105,7 @@ public class Mine : MonoBehaviour
 		big = passed = freeze = hasGivenScore = underWater = lastUnderWater = false;
 		velocity = Vector2.zero;
 		mainCamera = Camera.main;
-		timer = (10f) * Random.value;
+		timer = 10f * Random.value;
 		timerSpeed = 1f + Random.value * 3f;
 		
 		float scaleR = 0.9f + GameHandler.instance.RandomFloat() * 0.3f;
@@ -118,8 +117,7 @@ public class Mine : MonoBehaviour
 			spriteRenderer.color = GameHandler.instance.obstacleColor;
 		}
 		
-		float probabilityVertical = 0f;
-		probabilityVertical = Mathf.Clamp(GameHandler.instance.obstaclesSpawned / 10f, 0f, 1f) * 0.4f;
+		float probabilityVertical = Mathf.Clamp(GameHandler.instance.obstaclesSpawned / 10f, 0f, 1f) * 0.4f;
 		if (GameHandler.instance.RandomFloat() < probabilityVertical)
 		{
 			float v = (GameHandler.instance.RandomFloat() * 2f - 1f);
@@ -222,7 +220,7 @@ public class Mine : MonoBehaviour
 		//particles
 		for (int i=0; i<12; i++)
 		{
-			float angle = (float)i/12f * Mathf.PI * 2f;
+			float angle = i/12f * Mathf.PI * 2f;
 			SimpleParticle particle = SimpleParticle.Spawn(particleSprite, spriteRenderer.color, transform.position,
 						2f - 1.5f * Random.value, 3f - Random.value,
 						0f, 

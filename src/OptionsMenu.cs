@@ -58,7 +58,7 @@ public class OptionsMenu : MonoBehaviour
 	
 	public static void Create()
 	{
-		GameObject menu = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Options"));
+		Instantiate(Resources.Load<GameObject>("Prefabs/Options"));
 	}
 	
 	void Awake()
@@ -97,7 +97,7 @@ public class OptionsMenu : MonoBehaviour
 		
 		// Top-left corner of the orthographic view in camera space; the close button sits 0.7 in
 		// from each edge.
-		Vector3 topLeft = new Vector3(-Camera.main.orthographicSize * Camera.main.aspect, (Camera.main.orthographicSize), 0f);
+		Vector3 topLeft = new Vector3(-Camera.main.orthographicSize * Camera.main.aspect, Camera.main.orthographicSize, 0f);
 		btnClose.transform.localPosition = new Vector3(topLeft.x + 0.7f, topLeft.y - 0.7f, 0f);
 		srCloseBg.color = GameHandler.instance.waterLineColor;
 		srCloseX.color = Camera.main.backgroundColor;

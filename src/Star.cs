@@ -47,7 +47,7 @@ public class Star : MonoBehaviour
 		for (int i = 0; i < 10; i++)
 		{
 			// Ten particles spaced 36 degrees apart round a circle, each launched at speed 5.
-			float angle = ((float)i/10.0f) * Mathf.PI * 2.0f;
+			float angle = (i/10.0f) * Mathf.PI * 2.0f;
 			SimpleParticle.Spawn(spriteRenderer.sprite, spriteRenderer.color, transform.position, 0.8f - (0.6f*Random.value), 0.7f, 0.0f, Mathf.Cos(angle)*5.0f, Mathf.Sin(angle)*5.0f, -3.0f);
 		}
 

@@ -42,7 +42,6 @@ public class Test : MonoBehaviour {
 			}
 		}
 		if (Input.GetMouseButtonDown (0)) {
-			Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			BrivafenNative.alert.Show("Test", string.Empty, "Share", "Google Play Services", "Google IAP", (BrivafenNativeAlertButton r) => {
 				if(r == BrivafenNativeAlertButton.Positive){
 					TestShare();

@@ -38,8 +38,8 @@ public class VSegment
 		
 		float h = Mathf.Sqrt(dx*dx + dy*dy);
 		float dh = hypotenuse - h;
-		float ox = (dh) * dx/h * 0.5f;
-		float oy = (dh) * dy/h * 0.5f;
+		float ox = dh * dx/h * 0.5f;
+		float oy = dh * dy/h * 0.5f;
 		
 		point1.x -= ox;
 		point1.y -= oy;

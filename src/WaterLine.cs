@@ -224,7 +224,7 @@ public class WaterLine : MonoBehaviour
 		// Reuses a pooled dot when there is one, taking it from the end of the pool.
 		if (waterDotPool.Count == 0)
 		{
-			dot = GameObject.Instantiate(waterDotPrefab) as GameObject;
+			dot = GameObject.Instantiate(waterDotPrefab);
 		}
 		else
 		{

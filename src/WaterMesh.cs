@@ -78,7 +78,7 @@ public class WaterMesh : MonoBehaviour
 		float xLeft = camPos.x - cameraHalfWidth - 2;
 		float xRight = camPos.x + cameraHalfWidth + 2;
 		// Bottom edge of the view minus 0.1, so the quads reach just past the screen.
-		float yBottom = camPos.y - (camera.orthographicSize) - 0.1f;
+		float yBottom = camPos.y - camera.orthographicSize - 0.1f;
 
 		// get the vertex index corresponding to the x positions on the screen
 		int visMinIndex = 0, visMaxIndex = 0;
