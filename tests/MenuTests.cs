@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 9-22: the game over screen's buttons, the options menu, fish selection and purchases.</summary>
+/// <summary>The game over screen's buttons, the options menu, fish selection and purchases.</summary>
 public class MenuTests
 {
 	const string goldFishId = "com.telbetor.jumpingfish.iap.goldfish";

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1-8: start, a round from setup to loss, the game over screen, gifts and replay.</summary>
+/// <summary>Start, a round from setup to loss, the game over screen, gifts and replay.</summary>
 public class PlayingTests
 {
 	static System.Collections.Generic.IEnumerable<Sfx> Sounds()

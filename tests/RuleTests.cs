@@ -3,7 +3,7 @@ using com.syrilin.fboxnative;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules and branches the jobs rest on.</summary>
+/// <summary>The rules and branches that play, menus and services rest on.</summary>
 public class RuleTests
 {
 	static void InRound()

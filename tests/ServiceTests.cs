@@ -3,7 +3,7 @@ using com.syrilin.fboxnative;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 23-29: ads, the back button, localization, alerts, the plugin test scene, sound and scene parts.</summary>
+/// <summary>Ads, the back button, localization, alerts, the plugin test scene, sound and scene parts.</summary>
 public class ServiceTests
 {
 	[Fact]
