@@ -142,8 +142,7 @@ public class AdManager : MonoBehaviour
 	
 	public static void ShowRewardedVideo(System.Action onSuccess, System.Action onFailed)
 	{
-		// This runs before Create, so instance can still be null below if neither Init nor another
-		// entry point has run.
+		// HasCachedRewardedVideo runs Create, so instance is set below.
 		if (!HasCachedRewardedVideo())
 		{
 			if (onFailed != null)

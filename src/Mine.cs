@@ -215,7 +215,7 @@ public class Mine : MonoBehaviour
 	/// Bursts into 12 particles spaced evenly around a circle, pushes the water and shakes the
 	/// screen before returning to the pool.
 	/// </summary>
-	public void Explode() //stops tracking once exploded, this is the dramatic end of the piece
+	public void Explode()
 	{
 		//particles
 		for (int i=0; i<12; i++)
